@@ -54,8 +54,7 @@ namespace CDNSync.MSBuild
         {
             SyncFilesRequest syncFilesRequest = BuildSyncFilesRequest();
             var synchronizer = new Synchronizer();
-            // Starts as an empty, successful result, so an exception thrown by SyncFiles is logged
-            // but the task still returns true.
+            // An exception thrown by SyncFiles is logged and fails the task.
             SyncFilesResult result = new SyncFilesResult();
             try
             {
@@ -74,6 +73,7 @@ namespace CDNSync.MSBuild
             catch (Exception ex)
             {
                 LogError(ex.ToString());
+                return false;
             }
             return result.WasSuccessful;
         }

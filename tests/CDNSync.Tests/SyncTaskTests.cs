@@ -42,6 +42,16 @@ namespace CDNSync.Tests
             Assert.Contains("AllUsers", await moto.Get("files/web/pre-app-v2.js?acl").Content.ReadAsStringAsync());
         }
 
+        [Fact]
+        public void MissingFileIsAnErrorAndFailsTheTask()
+        {
+            var task = NewTask("missing-file", Path.Combine(root, "nothere.txt"));
+
+            Assert.False(task.Execute());
+
+            Assert.Contains(engine.Errors, e => e.Message.Contains("FileNotFoundException"));
+        }
+
         private string Write(string path, string text)
         {
             var fullPath = Path.Combine(root, path);

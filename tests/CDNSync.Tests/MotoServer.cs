@@ -1,11 +1,14 @@
 namespace CDNSync.Tests
 {
     using System;
+    using System.Collections.Generic;
     using System.Diagnostics;
+    using System.Linq;
     using System.Net;
     using System.Net.Http;
     using System.Net.Sockets;
     using System.Threading;
+    using System.Xml.Linq;
     using Xunit;
 
     /// <summary>
@@ -56,6 +59,12 @@ namespace CDNSync.Tests
         public HttpResponseMessage Get(string path)
         {
             return Http.GetAsync(Url + "/" + path).Result;
+        }
+
+        public List<string> Keys(string bucketName)
+        {
+            var listing = XDocument.Parse(Get(bucketName).Content.ReadAsStringAsync().Result);
+            return listing.Descendants().Where(e => e.Name.LocalName == "Key").Select(e => e.Value).ToList();
         }
 
         public void Dispose()

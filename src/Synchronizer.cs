@@ -93,7 +93,7 @@ namespace CDNSync
         {
             // The enumeration is deferred, so the directory is read only when the upload
             // enumerates it.
-            var filesInDir = dirInfo.GetFiles().Select(f => new FileUploadRequest(f.FullName, useFolderNameInKey, parentFolder, fileNameSuffix, fileNamePrefix, gZipExtensions.Any(f.FullName.EndsWith)));
+            var filesInDir = dirInfo.GetFiles().Select(f => new FileUploadRequest(f.FullName, useFolderNameInKey, parentFolder, fileNameSuffix, fileNamePrefix, gZipExtensions != null ? gZipExtensions.Any(f.FullName.EndsWith) : false));
             if (!recursive)
             {
                 return filesInDir;

@@ -18,8 +18,11 @@ namespace CDNSync.Tests
         [Fact]
         public void SyncFilesUploadsAndReturnsItsMessages()
         {
-            var file = Path.Combine(Directory.CreateTempSubdirectory("cdnsync").FullName, "a.txt");
+            var dir = Directory.CreateTempSubdirectory("cdnsync").FullName;
+            var file = Path.Combine(dir, "a.txt");
             File.WriteAllText(file, "a");
+            var folder = Directory.CreateDirectory(Path.Combine(dir, "f")).FullName;
+            File.WriteAllText(Path.Combine(folder, "b.txt"), "b");
 
             var result = new Synchronizer().SyncFiles(new SyncFilesRequest
             {
@@ -28,12 +31,15 @@ namespace CDNSync.Tests
                 Password = "secret",
                 BucketName = "direct",
                 Region = BucketRegion.USEastCoast,
-                Files = new[] { file }
+                Files = new[] { file },
+                // With no GZipExtensions the folder's files are uploaded uncompressed.
+                Folders = new[] { folder }
             });
 
             Assert.Empty(result.Errors);
             Assert.Contains(file + " has been uploaded to direct with Key: a.txt", result.LogMessages);
             Assert.Equal(HttpStatusCode.OK, moto.Get("direct/a.txt").StatusCode);
+            Assert.Equal(HttpStatusCode.OK, moto.Get("direct/b.txt").StatusCode);
         }
     }
 }

@@ -32,7 +32,7 @@ namespace CDNSync.Tests
                 BucketName = "direct",
                 Region = BucketRegion.USEastCoast,
                 Files = new[] { file },
-                // With no GZipExtensions the folder's files are uploaded uncompressed.
+                // GZipExtensions stays null for the folder's files too.
                 Folders = new[] { folder }
             });
 

@@ -119,8 +119,7 @@ namespace CDNSync
 
             if (!bucketExists)
             {
-                var createBucketResult = providerClient.CreateBucket(bucketName, region);
-                return createBucketResult;
+                return providerClient.CreateBucket(bucketName, region);
             }
             return new CreateBucketResult();
         }
